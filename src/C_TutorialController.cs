@@ -1,0 +1,52 @@
+/*
+ * The first-game tutorial: the hand points at one target a step, and each f_NextStep moves it to the
+ * next one. Past the last step the tutorial is done for good (kept in PlayerPrefs) and the items it
+ * held back can be used again.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class C_TutorialController : MonoBehaviour
+{
+    public static C_TutorialController Instance;
+
+    public GameObject m_Hand;
+    /// <summary>Where the hand points at each step, in order.</summary>
+    public List<Transform> ml_StepTargets = new List<Transform>();
+    /// <summary>Items the tutorial holds back until it is done.</summary>
+    public List<Selectable> ml_HeldItems = new List<Selectable>();
+    public int m_Step = -1;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    public static bool f_isComplete()
+    {
+        return PlayerPrefs.GetInt("TutorialComplete") == 1;
+    }
+
+    public void f_NextStep()
+    {
+        if (f_isComplete())
+            return;
+        m_Step++;
+        if (m_Step >= ml_StepTargets.Count)
+        {
+            PlayerPrefs.SetInt("TutorialComplete", 1);
+            m_Hand.SetActive(false);
+            f_ActiveInteracibleItems(true);
+            return;
+        }
+        m_Hand.transform.position = ml_StepTargets[m_Step].position;
+        m_Hand.SetActive(true);
+    }
+
+    public void f_ActiveInteracibleItems(bool _active)
+    {
+        foreach (Selectable item in ml_HeldItems)
+            item.interactable = _active;
+    }
+}
