@@ -77,13 +77,13 @@ public static class C_SceneBuilder
         wall.size = new Vector3(100, 100, 1);
         wall.enabled = false;
 
-        // C_GameController starts first: its f_Init prices the creature shop before C_ShopControl.Start
-        // reverses the coin list.
+        // Start order: the era switcher shows era 0 first, then C_GameController's f_Init may switch
+        // eras and prices the creature shop before C_ShopControl.Start reverses the coin list.
+        var epoha = Make("Epohas", null).AddComponent<C_EpohaCwitch>();
         var game = Make("Game", null);
         var gc = game.AddComponent<C_GameController>();
         var data = game.AddComponent<C_GameData>();
         var init = game.AddComponent<C_InitGame>();
-        var epoha = game.AddComponent<C_EpohaCwitch>();
         var shop = game.AddComponent<C_ShopControl>();
         game.AddComponent<C_Distance>();
         game.AddComponent<C_SaveData>();
