@@ -84,7 +84,7 @@ public class C_InitGame : MonoBehaviour
 
     public int f_GetToEpoha(int _type)
     {
-        return C_EpohaCwitch.Instance.ml_Epohas.First(epoha => _type >= epoha._bound.firstItemNum && _type <= epoha._bound.lastItemNum)._id;
+        return C_EpohaCwitch.Instance.ml_Epohas.First(epoha => C_GameData.Instance.IsBearFromHereEpoha(_type, epoha._id))._id;
     }
 
     /// <summary>
