@@ -162,7 +162,6 @@ public static class C_SceneBuilder
         foreach (WindowType w in Enum.GetValues(typeof(WindowType)))
         {
             var window = Make(w.ToString(), canvas, 0, 0, false);
-            window.transform.localScale = Vector3.one;
             Typed("Back", window.transform, ButtonType.eBack);
             windows.ml_Windows.Add(window);
         }

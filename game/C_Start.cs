@@ -125,9 +125,8 @@ public static class C_Start
             sb.AppendLine("shop kind " + i + ": " + shop.ml_PriceText[i].text + " ideas" + (coin.interactable ? " [buy]" : "")
                 + ", " + shop.ml_PriceCryText[i].text + " gems" + (shop.ml_bearShopButtonsCry[i].interactable ? " [buy]" : ""));
         }
-        foreach (string name in new[] { "TutorialHand", "EraHand", "RateMe", "TractorPanel", "PowerUp", "Hren" })
-            if (Host.Find(name) != null)
-                sb.AppendLine("shown " + name + " at " + Host.Find(name).transform.position);
+        foreach (var shown in new[] { "TutorialHand", "EraHand", "RateMe", "TractorPanel", "PowerUp", "Hren" }.Select(Host.Find).Where(g => g != null))
+            sb.AppendLine("shown " + shown.name + " at " + shown.transform.position);
         return sb.ToString();
     }
 }
