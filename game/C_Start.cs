@@ -127,6 +127,8 @@ public static class C_Start
         }
         foreach (var shown in new[] { "TutorialHand", "EraHand", "RateMe", "TractorPanel", "PowerUp", "Hren" }.Select(Host.Find).Where(g => g != null))
             sb.AppendLine("shown " + shown.name + " at " + shown.transform.position);
+        if (gc.m_IPSWhatPlus.text != "")
+            sb.AppendLine("float " + gc.m_IPSWhatPlus.text + " at " + gc.m_IPSWhatPlus.transform.position);
         return sb.ToString();
     }
 }

@@ -32,4 +32,134 @@ public class StartTest
         Assert.True(C_GameData.m_BearIdea >= before + 5);
         Assert.Contains("bear kind 0 era 0 at", C_Start.f_Print());
     }
+
+    /// <summary>Loads a saved game, tutorial done, with bears of the given kinds on the bottom row.</summary>
+    static void LoadSaved(params int[] kinds)
+    {
+        PlayerPrefs.SetInt("Saved", 1);
+        PlayerPrefs.SetInt("TutorialComplete", 1);
+        PlayerPrefs.SetInt("BearCount", kinds.Length);
+        for (int i = 0; i < kinds.Length; i++)
+        {
+            PlayerPrefs.SetInt("Bear" + i, kinds[i]);
+            PlayerPrefs.SetFloat("BearX" + i, -3 + 2 * i);
+            PlayerPrefs.SetFloat("BearY" + i, -2);
+        }
+        C_GameData.m_BearIdea = 0;
+        C_Start.f_Load(Scenes.GameScene);
+    }
+
+    static void Drag(C_Bear bear, Vector3 to)
+    {
+        Vector3 from = bear.transform.position;
+        C_Start.f_Command(FormattableString.Invariant($"press {from.x} {from.y}"));
+        C_Start.f_Command(FormattableString.Invariant($"drag {to.x} {to.y}"));
+        C_Start.f_Command(FormattableString.Invariant($"release {to.x} {to.y}"));
+    }
+
+    static int[] Kinds() => C_GameData.Instance.ml_Bear.Select(b => b.m_data.m_BearType).OrderBy(k => k).ToArray();
+
+    [Fact]
+    public void DraggedBearMergesWithSameKindAndGoesBackFromOtherKindOrEmptySpot()
+    {
+        LoadSaved(0, 0, 1);
+        var bears = C_GameData.Instance.ml_Bear;
+        C_Bear first = bears[0];
+        Vector3 home = first.transform.position;
+
+        Drag(first, bears[2].transform.position);
+        Assert.Equal(home, first.transform.position);
+        Drag(first, new Vector3(3, 2));
+        Assert.Equal(home, first.transform.position);
+        Assert.Equal(new[] { 0, 0, 1 }, Kinds());
+
+        Drag(first, bears[1].transform.position);
+        Assert.Equal(new[] { 1, 1 }, Kinds());
+        C_Start.f_Command("wait 1");
+        Assert.Contains("float + 3.00", C_Start.f_Print());
+        Assert.Equal(6m, C_GameData.m_BearIdeaPerSecond);
+        Assert.StartsWith("6", C_GameController.Instance.m_IdeaCountPsText.text);
+    }
+
+    [Fact]
+    public void MergingTheLastKindOfAnEraOpensTheNextEraButton()
+    {
+        LoadSaved(3, 3);
+        Assert.DoesNotContain("Era1Button", C_Start.f_Print());
+        Drag(C_GameData.Instance.ml_Bear[0], C_GameData.Instance.ml_Bear[1].transform.position);
+        Assert.Equal(new[] { 4 }, Kinds());
+        Assert.Contains("Era1Button", C_Start.f_Print());
+    }
+
+    [Theory]
+    [InlineData("999", 999)]
+    [InlineData("1,23M", 1234567)]
+    [InlineData("12,3M", 12345678)]
+    [InlineData("345M", 345678901)]
+    [InlineData("1,23Bil", 1234567890)]
+    [InlineData("12,3Tril", 12345678901234)]
+    [InlineData("∞", 1000000000000000)]
+    public void CountersShortenLargeValues(string shown, long value)
+    {
+        Assert.Equal(shown, C_GameController.Instance.f_Format(value, "F0"));
+    }
+
+    [Fact]
+    public void GameIsSavedEveryFiveGameSecondsAndOnFocusLost()
+    {
+        C_Start.f_Command("wait 2.5");
+        Assert.False(File.Exists(PlayerPrefs.path));
+        C_Start.f_Command("wait 0.5");
+        Assert.Contains("Saved\t1", File.ReadAllText(PlayerPrefs.path));
+
+        File.Delete(PlayerPrefs.path);
+        C_Start.f_Command("focus off");
+        Assert.Contains("LastDate", File.ReadAllText(PlayerPrefs.path));
+    }
+
+    [Fact]
+    public void AfterQuitANewStartRestoresProgressWithoutTheTutorial()
+    {
+        PlayerPrefs.SetInt("Cry", 7);
+        PlayerPrefs.SetInt("ShopCount0", 1);
+        PlayerPrefs.SetInt("SkillLvl0", 2);
+        PlayerPrefs.SetInt("SkillBuy0", 1);
+        LoadSaved(0, 0);
+        Drag(C_GameData.Instance.ml_Bear[0], C_GameData.Instance.ml_Bear[1].transform.position);
+        C_Start.f_Command("wait 1");
+        decimal ideas = C_GameData.m_BearIdea;
+        C_Start.f_Quit();
+
+        PlayerPrefs.Reload();
+        C_GameData.m_BearIdea = 0;
+        C_GameData.m_BearCry = 0;
+        C_Start.f_Load(Scenes.GameScene);
+
+        Assert.Equal(new[] { 1 }, Kinds());
+        Assert.True(C_GameData.m_BearIdea >= ideas);
+        Assert.Equal(7, C_GameData.m_BearCry);
+        Assert.Contains("shop kind 0: 12 ideas", C_Start.f_Print());
+        Assert.Equal(2, C_ShopControl.insctance.ml_priceSkil[0].m_lvlPUp);
+        Assert.True(C_ShopControl.insctance.ml_priceSkil[0].m_IsBuy);
+        Assert.DoesNotContain("TutorialHand", C_Start.f_Print());
+    }
+
+    [Fact]
+    public void TractorOffersIdeasMadeWhileAwayUpToItsLevelAndCollectingAddsThem()
+    {
+        PlayerPrefs.SetInt("SkillBuy3", 1);
+        PlayerPrefs.SetInt("SkillLvl3", 1);
+        PlayerPrefs.SetString("LastDate", DateTime.UtcNow.AddMinutes(-30).ToBinary().ToString());
+        LoadSaved(1);
+        Assert.Contains("shown TractorPanel", C_Start.f_Print());
+        Assert.InRange(C_TractorCollect.instance.m_Offer, 5400, 5403);
+        decimal ideas = C_GameData.m_BearIdea;
+        C_Start.f_Command("click TractorCollect");
+        Assert.True(C_GameData.m_BearIdea >= ideas + 5400);
+        Assert.DoesNotContain("TractorPanel", C_Start.f_Print());
+
+        PlayerPrefs.SetString("LastDate", DateTime.UtcNow.AddHours(-5).ToBinary().ToString());
+        C_Start.f_Command("focus on");
+        Assert.InRange(C_TractorCollect.instance.m_Offer, 10800, 10803);
+    }
 }
