@@ -141,7 +141,7 @@ public static class C_SceneBuilder
                     toggles.Where(t => t != toggle).ToList().ForEach(t => t.isOn = false);
                     C_EpohaCwitch.Instance.f_SceneSwitch(n);
                 }
-                else if (C_EpohaCwitch.Instance.m_CurentSceneCount == n)
+                else if (toggles.All(t => !t.isOn))
                     toggle.isOn = true;
             });
             toggles.Add(toggle);

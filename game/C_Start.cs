@@ -115,7 +115,7 @@ public static class C_Start
         foreach (var bear in C_GameData.Instance.ml_Bear)
             sb.AppendLine("bear kind " + bear.m_data.m_BearType + " era " + C_InitGame.Instance.f_GetToEpoha(bear.m_data.m_BearType) + " at " + bear.transform.localPosition);
         string window = C_WindowController.Instance.ml_Windows.FirstOrDefault(g => g.activeSelf)?.name ?? "none";
-        sb.AppendLine("window " + window);
+        sb.AppendLine("window " + window + " | texts " + string.Join(" ", C_Locale.Instance.ml_Texts.Select(t => t.m_Text.text)));
         var shop = C_ShopControl.insctance;
         for (int i = 0; i < shop.ml_ShopElement.Count; i++)
         {
@@ -125,7 +125,7 @@ public static class C_Start
             sb.AppendLine("shop kind " + i + ": " + shop.ml_PriceText[i].text + " ideas" + (coin.interactable ? " [buy]" : "")
                 + ", " + shop.ml_PriceCryText[i].text + " gems" + (shop.ml_bearShopButtonsCry[i].interactable ? " [buy]" : ""));
         }
-        foreach (var shown in new[] { "TutorialHand", "EraHand", "RateMe", "TractorPanel", "PowerUp", "Hren" }.Select(Host.Find).Where(g => g != null))
+        foreach (var shown in new[] { "TutorialHand", "EraHand", "RateMe", "TractorPanel", "PowerUp", "Hren", "HintArrow0", "HintArrow1", "HintArrow2", "HintArrow3" }.Select(Host.Find).Where(g => g != null))
             sb.AppendLine("shown " + shown.name + " at " + shown.transform.position);
         if (gc.m_IPSWhatPlus.text != "")
             sb.AppendLine("float " + gc.m_IPSWhatPlus.text + " at " + gc.m_IPSWhatPlus.transform.position);

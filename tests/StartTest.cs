@@ -162,4 +162,96 @@ public class StartTest
         C_Start.f_Command("focus on");
         Assert.InRange(C_TractorCollect.instance.m_Offer, 10800, 10803);
     }
+
+    /// <summary>Plays one command and returns what it printed.</summary>
+    static string Played(string command)
+    {
+        var output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        C_Start.f_Command(command);
+        Console.SetOut(console);
+        return output.ToString();
+    }
+
+    static string Window() => C_WindowController.Instance.ml_Windows.SingleOrDefault(g => g.activeSelf)?.name;
+
+    [Fact]
+    public void EachButtonOpensItsWindowAloneAndBackClosesIt()
+    {
+        LoadSaved(0);
+        var windows = new[] { ("Menu", "MenuWindow"), ("BearShop", "BearShopWindow"), ("ItemShop", "ItemShopWindow"),
+            ("CrystallShop", "CrystallShopWindow"), ("Settings", "SetingsWindow") };
+        foreach (var (button, window) in windows)
+        {
+            C_Start.f_Command("click " + button);
+            Assert.Equal(window, Window());
+        }
+        C_Start.f_Command("click Back");
+        Assert.Null(Window());
+    }
+
+    [Fact]
+    public void SettingsAreKeptAfterARestartAndResetStartsANewGame()
+    {
+        LoadSaved(1, 1);
+        C_Start.f_Command("click Settings");
+        C_Start.f_Command("click Lang");
+        C_Start.f_Command("click Sound");
+        Assert.Equal("music: off\n", Played("click Music").Replace("\r", ""));
+        C_Start.f_Quit();
+        PlayerPrefs.Reload();
+        Assert.DoesNotContain("music:", Played("play"));
+
+        Assert.Contains("texts Мишки Навыки Настройки Меню", C_Start.f_Print());
+        Assert.False(GameSettings.IsSoundsEnabled());
+        C_Start.f_Command("click Settings");
+        C_Start.f_Command("click Reset");
+        Assert.Equal(new[] { 0 }, Kinds());
+        Assert.Contains("texts Bears Skills Settings Menu", C_Start.f_Print());
+        Assert.True(GameSettings.IsSoundsEnabled() && GameSettings.IsMusicEnabled());
+        Assert.Contains("shown TutorialHand", C_Start.f_Print());
+    }
+
+    [Fact]
+    public void ExitAndEscapeSaveAndGoToTheMainMenuAndPlayRestores()
+    {
+        LoadSaved(0, 0);
+        Drag(C_GameData.Instance.ml_Bear[0], C_GameData.Instance.ml_Bear[1].transform.position);
+        C_Start.f_Command("click Menu");
+        C_Start.f_Command("click Exit");
+        Assert.Equal(Scenes.MainMenu, C_Start.m_Scene);
+        Assert.Equal(1, Time.timeScale);
+        PlayerPrefs.Reload();
+        C_Start.f_Command("play");
+        Assert.Equal(new[] { 1 }, Kinds());
+
+        C_Start.f_Command("escape");
+        Assert.Equal(Scenes.MainMenu, C_Start.m_Scene);
+    }
+
+    [Fact]
+    public void SwitchingToAnOpenedEraShowsItsBearsWithPairHintsAndAsksForARatingOnce()
+    {
+        LoadSaved(3, 3, 3, 3, 0);
+        var bears = C_GameData.Instance.ml_Bear.ToList();
+        Drag(bears[0], bears[1].transform.position);
+        Drag(bears[2], bears[3].transform.position);
+        Assert.Contains("era buttons: Era0Button Era1Button", C_Start.f_Print());
+        Assert.Contains("shown EraHand", C_Start.f_Print());
+        C_Start.f_Command("wait 36");
+
+        Assert.Contains("music: era_music_1", Played("click Era1Button"));
+        Assert.Equal(1, C_EpohaCwitch.Instance.m_CurentSceneCount);
+        Assert.DoesNotContain("EraHand", C_Start.f_Print());
+        Assert.Contains("shown RateMe", C_Start.f_Print());
+        C_Start.f_Command("click RateMeClose");
+        C_Start.f_Command("wait 0.7");
+        var pair = C_GameData.Instance.ml_Bear.Where(b => b.m_data.m_BearType == 4).ToList();
+        Assert.All(pair, b => Assert.True(b.hint.gameObject.activeInHierarchy && b.hint.transform.parent == b.transform));
+
+        C_Start.f_Command("click Era0Button");
+        Assert.Equal(0, C_EpohaCwitch.Instance.m_CurentSceneCount);
+        Assert.DoesNotContain("RateMe", C_Start.f_Print());
+    }
 }
