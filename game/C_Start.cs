@@ -117,14 +117,20 @@ public static class C_Start
         string window = C_WindowController.Instance.ml_Windows.FirstOrDefault(g => g.activeSelf)?.name ?? "none";
         sb.AppendLine("window " + window + " | texts " + string.Join(" ", C_Locale.Instance.ml_Texts.Select(t => t.m_Text.text)));
         var shop = C_ShopControl.insctance;
-        for (int i = 0; i < shop.ml_ShopElement.Count; i++)
+        foreach (var coin in shop.ml_bearShopButtonsCoin.OrderBy(b => b.transform.parent.GetSiblingIndex()))
         {
+            int i = coin.GetComponent<C_Price>().bearId;
             if (!shop.ml_ShopElement[i].panel.activeSelf)
                 continue;
-            var coin = shop.ml_bearShopButtonsCoin.First(b => b.GetComponent<C_Price>().bearId == i);
             sb.AppendLine("shop kind " + i + ": " + shop.ml_PriceText[i].text + " ideas" + (coin.interactable ? " [buy]" : "")
-                + ", " + shop.ml_PriceCryText[i].text + " gems" + (shop.ml_bearShopButtonsCry[i].interactable ? " [buy]" : ""));
+                + ", " + shop.ml_PriceCryText[i].text + " gems" + (shop.ml_bearShopButtonsCry[i].interactable ? " [buy]" : "")
+                + (coin.GetComponent<C_Price>()._rewardedButton.activeSelf ? ", ad [free]" : ""));
         }
+        if (window == "ItemShopWindow")
+            for (int i = 0; i < shop.ml_priceSkil.Count; i++)
+                sb.AppendLine("skill " + i + " level " + Host.Find("SkillLvl" + i).GetComponent<Text>().text + ": " + shop.ml_SkilsPriseText[i].text + " ideas"
+                    + (shop.ml_skillsShopButtonsCoin[i].interactable ? " [buy]" : "") + ", " + shop.ml_SkilsCryPriseText[i].text + " gems"
+                    + (shop.ml_skillsShopButtonsCry[i].interactable ? " [buy]" : ""));
         foreach (var shown in new[] { "TutorialHand", "EraHand", "RateMe", "TractorPanel", "PowerUp", "Hren", "HintArrow0", "HintArrow1", "HintArrow2", "HintArrow3" }.Select(Host.Find).Where(g => g != null))
             sb.AppendLine("shown " + shown.name + " at " + shown.transform.position);
         if (gc.m_IPSWhatPlus.text != "")

@@ -511,7 +511,7 @@ public class C_ShopControl : MonoBehaviour {
     /// ButtonCollide, 3 ButtomIdeaTrucktor, 4 ButtonPowerUpTime, 5 ButtonPowerUpTDalay, 6
     /// ButtonCreateGrade. A case runs only while the gem balance is not negative and the level is
     /// below m_maxLvl. It raises the level, shows it, marks the skill bought, opens its entry and
-    /// adds the skill's price to m_BearCry. Gem prices are not changed here. Any other arg changes
+    /// takes the skill's price from m_BearCry. Gem prices are not changed here. Any other arg changes
     /// no skill.
     /// </summary>
     public void f_BuyItem(int arg)
@@ -533,8 +533,8 @@ public class C_ShopControl : MonoBehaviour {
                     m_BearAutoCreate.text = C_SkillsPanelControl.instance.ButtonCreate.m_data.m_lvlPUp.ToString();
                     C_SkillsPanelControl.instance.ButtonCreate.m_data.m_IsBuy = true;
                     C_SkillsPanelControl.instance.f_OpenBearAutoCreate(true);
-                    // The balance changes by += with the stored price truncated to int.
-                    C_GameData.m_BearCry += (int)C_SkillsPanelControl.instance.ButtonCreate.m_data.price;
+                    // The balance pays the stored price truncated to int.
+                    C_GameData.m_BearCry -= (int)C_SkillsPanelControl.instance.ButtonCreate.m_data.price;
                     C_SkillsPanelControl.instance.CheckMaxLvlAll();
                 }
                 else
@@ -552,7 +552,7 @@ public class C_ShopControl : MonoBehaviour {
                         C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.m_lvlPUp.ToString();
                     C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.m_IsBuy = true;
                     C_SkillsPanelControl.instance.f_OpenIdeaFast(true);
-                    C_GameData.m_BearCry += (int)C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.price;
+                    C_GameData.m_BearCry -= (int)C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.price;
                     if (!C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.m_IsBuy)
                     {
                         C_GameController.Instance.f_AutoButClick(ButtonType.eBearIdeaFast);
@@ -575,7 +575,7 @@ public class C_ShopControl : MonoBehaviour {
                 {
                     C_SkillsPanelControl.instance.ButtonCollide.m_data.m_lvlPUp++;
                     m_BearCollide.text = C_SkillsPanelControl.instance.ButtonCollide.m_data.m_lvlPUp.ToString();
-                    C_GameData.m_BearCry += (int)C_SkillsPanelControl.instance.ButtonCollide.m_data.price;
+                    C_GameData.m_BearCry -= (int)C_SkillsPanelControl.instance.ButtonCollide.m_data.price;
                     C_SkillsPanelControl.instance.ButtonCollide.m_data.m_IsBuy = true;
                     C_SkillsPanelControl.instance.f_OpenBearColllide(true);
                     if (!C_SkillsPanelControl.instance.ButtonCollide.m_data.m_IsBuy)
@@ -600,7 +600,7 @@ public class C_ShopControl : MonoBehaviour {
                     m_tractorCollectText.text =
                         C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.m_lvlPUp.ToString();
                     C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.m_IsBuy = true;
-                    C_GameData.m_BearCry += (int)C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.price;
+                    C_GameData.m_BearCry -= (int)C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.price;
                     C_SkillsPanelControl.instance.f_OpenTractorInShop(
                         C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.m_IsBuy);
                     C_SkillsPanelControl.instance.CheckMaxLvlAll();
@@ -625,7 +625,7 @@ public class C_ShopControl : MonoBehaviour {
                     PowerUpTimeText.text =
                         C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.m_lvlPUp.ToString();
                     C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.m_IsBuy = true;
-                    C_GameData.m_BearCry += (int)C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.price;
+                    C_GameData.m_BearCry -= (int)C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.price;
                     C_SkillsPanelControl.instance.f_OpenTimePowernShop(
                         C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.m_IsBuy);
                     C_SkillsPanelControl.instance.CheckMaxLvlAll();
@@ -647,7 +647,7 @@ public class C_ShopControl : MonoBehaviour {
                     PowerUpDalayText.text =
                         C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.m_lvlPUp.ToString();
                     C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.m_IsBuy = true;
-                    C_GameData.m_BearCry += (int)C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.price;
+                    C_GameData.m_BearCry -= (int)C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.price;
                     C_SkillsPanelControl.instance.f_OpenTimePowerDalayShop(
                         C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.m_IsBuy);
                     C_SkillsPanelControl.instance.CheckMaxLvlAll();
@@ -670,7 +670,7 @@ public class C_ShopControl : MonoBehaviour {
                     m_BearAutoGrade.text = C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.m_lvlPUp.ToString();
                     C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.m_IsBuy = true;
                     C_SkillsPanelControl.instance.f_OpenBearAutoCreateGrade(true);
-                    C_GameData.m_BearCry += (int)C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.price;
+                    C_GameData.m_BearCry -= (int)C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.price;
                     // Case 6 also passes the new level on as the auto-create grade.
                     C_SkillsPanelControl.instance.f_SetNewGradeAutoCreate(
                         C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.m_lvlPUp);
@@ -694,7 +694,7 @@ public class C_ShopControl : MonoBehaviour {
 
     /// <summary>
     /// Soft-currency counterpart of f_BuyItem, with the same arg mapping and guards, checked
-    /// against m_BearIdea instead. After adding the current priceIdea to that balance, each case
+    /// against m_BearIdea instead. After taking the current priceIdea from that balance, each case
     /// raises priceIdea for the next level: by 6.5 for args 0 and 3, by 10 for the others. Only
     /// f_SetSkilPrice follows, and it also refreshes skill button states because the bought skill
     /// now has a nonzero level.
@@ -717,9 +717,9 @@ public class C_ShopControl : MonoBehaviour {
                     m_BearAutoCreate.text = C_SkillsPanelControl.instance.ButtonCreate.m_data.m_lvlPUp.ToString();
                     C_SkillsPanelControl.instance.ButtonCreate.m_data.m_IsBuy = true;
                     C_SkillsPanelControl.instance.f_OpenBearAutoCreate(true);
-                    // Example: a priceIdea of 200 changes the balance by 200 here and becomes 1300
+                    // Example: a priceIdea of 200 takes 200 from the balance here and becomes 1300
                     // for the next level; in the ×10 cases it would become 2000.
-                    C_GameData.m_BearIdea += (long)C_SkillsPanelControl.instance.ButtonCreate.m_data.priceIdea;
+                    C_GameData.m_BearIdea -= (long)C_SkillsPanelControl.instance.ButtonCreate.m_data.priceIdea;
                     C_SkillsPanelControl.instance.ButtonCreate.m_data.priceIdea *= 6.5m;
                     C_SkillsPanelControl.instance.CheckMaxLvlAll();
                 }
@@ -741,7 +741,7 @@ public class C_ShopControl : MonoBehaviour {
                     // The int casts in cases 1, 3, 4 and 5 need priceIdea to stay within int
                     // range, since a decimal-to-int conversion throws OverflowException beyond it;
                     // cases 0 and 6 cast to long.
-                    C_GameData.m_BearIdea += (int)C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.priceIdea;
+                    C_GameData.m_BearIdea -= (int)C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.priceIdea;
                     C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.priceIdea *= 10;
                     C_SkillsPanelControl.instance.CheckMaxLvlAll();
                 }
@@ -760,7 +760,7 @@ public class C_ShopControl : MonoBehaviour {
                 {
                     C_SkillsPanelControl.instance.ButtonCollide.m_data.m_lvlPUp++;
                     m_BearCollide.text = C_SkillsPanelControl.instance.ButtonCollide.m_data.m_lvlPUp.ToString();
-                    C_GameData.m_BearIdea += C_SkillsPanelControl.instance.ButtonCollide.m_data.priceIdea;
+                    C_GameData.m_BearIdea -= C_SkillsPanelControl.instance.ButtonCollide.m_data.priceIdea;
                     C_SkillsPanelControl.instance.ButtonCollide.m_data.m_IsBuy = true;
                     C_SkillsPanelControl.instance.f_OpenBearColllide(true);
                     C_SkillsPanelControl.instance.ButtonCollide.m_data.priceIdea *= 10;
@@ -780,7 +780,7 @@ public class C_ShopControl : MonoBehaviour {
                     m_tractorCollectText.text =
                         C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.m_lvlPUp.ToString();
                     C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.m_IsBuy = true;
-                    C_GameData.m_BearIdea += (int)C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.priceIdea;
+                    C_GameData.m_BearIdea -= (int)C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.priceIdea;
                     C_SkillsPanelControl.instance.f_OpenTractorInShop(
                         C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.m_IsBuy);
                     C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.priceIdea *= 6.5m;
@@ -804,7 +804,7 @@ public class C_ShopControl : MonoBehaviour {
                     PowerUpTimeText.text =
                         C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.m_lvlPUp.ToString();
                     C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.m_IsBuy = true;
-                    C_GameData.m_BearIdea += (int)C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.priceIdea;
+                    C_GameData.m_BearIdea -= (int)C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.priceIdea;
                     C_SkillsPanelControl.instance.f_OpenTimePowernShop(
                         C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.m_IsBuy);
                     C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.priceIdea *= 10;
@@ -827,7 +827,7 @@ public class C_ShopControl : MonoBehaviour {
                     PowerUpDalayText.text =
                         C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.m_lvlPUp.ToString();
                     C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.m_IsBuy = true;
-                    C_GameData.m_BearIdea += (int)C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.priceIdea;
+                    C_GameData.m_BearIdea -= (int)C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.priceIdea;
                     C_SkillsPanelControl.instance.f_OpenTimePowerDalayShop(
                         C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.m_IsBuy);
                     C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.priceIdea *= 10;
@@ -851,7 +851,7 @@ public class C_ShopControl : MonoBehaviour {
                     m_BearAutoGrade.text = C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.m_lvlPUp.ToString();
                     C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.m_IsBuy = true;
                     C_SkillsPanelControl.instance.f_OpenBearAutoCreateGrade(true);
-                    C_GameData.m_BearIdea += (long)C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.priceIdea;
+                    C_GameData.m_BearIdea -= (long)C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.priceIdea;
                     C_SkillsPanelControl.instance.f_SetNewGradeAutoCreate(
                         C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.m_lvlPUp);
                     C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.priceIdea *= 10;

@@ -254,4 +254,51 @@ public class StartTest
         Assert.Equal(0, C_EpohaCwitch.Instance.m_CurentSceneCount);
         Assert.DoesNotContain("RateMe", C_Start.f_Print());
     }
+
+    [Fact]
+    public void BearShopListsReachedKindsTopDownAndABuyPaysAddsTheBearAndRaisesThePrice()
+    {
+        PlayerPrefs.SetString("Idea", "60");
+        PlayerPrefs.SetInt("Cry", 2);
+        LoadSaved(0, 1);
+        C_Start.f_Command("click BearShop");
+        string shop = C_Start.f_Print();
+        Assert.True(shop.IndexOf("shop kind 1: 50 ideas [buy], 2 gems [buy]") < shop.IndexOf("shop kind 0:"));
+        Assert.DoesNotContain("shop kind 2", shop);
+
+        C_Start.f_Command("click BuyCoin1");
+        Assert.Contains("can't be clicked", Played("click BuyCoin1"));
+        C_Start.f_Command("click BuyGem1");
+        Assert.Equal((10, 0), (C_GameData.m_BearIdea, C_GameData.m_BearCry));
+        Assert.Equal(new[] { 0, 1, 1, 1 }, Kinds());
+        Assert.Equal(4, C_EpohaCwitch.Instance.ml_BearContainers[0].transform.childCount);
+        Assert.Contains("shop kind 1: 66 ideas, 3 gems", C_Start.f_Print());
+    }
+
+    [Fact]
+    public void RewardedAdGivesTheOfferedBear()
+    {
+        LoadSaved(0);
+        C_Start.f_Command("click BearShop");
+        Assert.Contains("shop kind 0: 10 ideas, 1 gems, ad [free]", C_Start.f_Print());
+        Assert.Contains("ad: rewarded video", Played("click Rewarded0"));
+        Assert.Equal(new[] { 0, 0 }, Kinds());
+    }
+
+    [Fact]
+    public void SkillsArePaidInIdeasOrGemsLevelUpAndStopAtTheTopLevel()
+    {
+        PlayerPrefs.SetString("Idea", "1000");
+        PlayerPrefs.SetInt("Cry", 100);
+        LoadSaved(0);
+        C_Start.f_Command("click ItemShop");
+        C_Start.f_Command("click SkillCoin0");
+        Assert.InRange(C_GameData.m_BearIdea, 900, 901);
+        for (int i = 0; i < 4; i++)
+            C_Start.f_Command("click SkillGem0");
+        Assert.Equal(80, C_GameData.m_BearCry);
+        Assert.Contains("skill 0 level 5: 650 ideas, 5 gems\n", C_Start.f_Print().Replace("\r", ""));
+        Assert.Contains("can't be clicked", Played("click SkillGem0"));
+        Assert.Equal(5, C_ShopControl.insctance.ml_priceSkil[0].m_lvlPUp);
+    }
 }
