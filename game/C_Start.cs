@@ -119,12 +119,13 @@ public static class C_Start
         var shop = C_ShopControl.insctance;
         foreach (var coin in shop.ml_bearShopButtonsCoin.OrderBy(b => b.transform.parent.GetSiblingIndex()))
         {
-            int i = coin.GetComponent<C_Price>().bearId;
+            var price = coin.GetComponent<C_Price>();
+            int i = price.bearId;
             if (!shop.ml_ShopElement[i].panel.activeSelf)
                 continue;
             sb.AppendLine("shop kind " + i + ": " + shop.ml_PriceText[i].text + " ideas" + (coin.interactable ? " [buy]" : "")
                 + ", " + shop.ml_PriceCryText[i].text + " gems" + (shop.ml_bearShopButtonsCry[i].interactable ? " [buy]" : "")
-                + (coin.GetComponent<C_Price>()._rewardedButton.activeSelf ? ", ad [free]" : ""));
+                + (price._rewardedButton.activeSelf ? ", ad [free]" : ""));
         }
         if (window == "ItemShopWindow")
             for (int i = 0; i < shop.ml_priceSkil.Count; i++)

@@ -263,7 +263,7 @@ public class StartTest
         LoadSaved(0, 1);
         C_Start.f_Command("click BearShop");
         string shop = C_Start.f_Print();
-        Assert.True(shop.IndexOf("shop kind 1: 50 ideas [buy], 2 gems [buy]") < shop.IndexOf("shop kind 0:"));
+        Assert.InRange(shop.IndexOf("shop kind 1: 50 ideas [buy], 2 gems [buy]"), 0, shop.IndexOf("shop kind 0:"));
         Assert.DoesNotContain("shop kind 2", shop);
 
         C_Start.f_Command("click BuyCoin1");
