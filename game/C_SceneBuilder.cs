@@ -76,6 +76,7 @@ public static class C_SceneBuilder
         wall.center = new Vector3(0, 0, 5);
         wall.size = new Vector3(100, 100, 1);
         wall.enabled = false;
+        Make("EventSystem", null).AddComponent<UnityEngine.EventSystems.EventSystem>();
 
         // Start order: the era switcher shows era 0 first, then C_GameController's f_Init may switch
         // eras and prices the creature shop before C_ShopControl.Start reverses the coin list.

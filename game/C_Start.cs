@@ -133,7 +133,10 @@ public static class C_Start
                     + (shop.ml_skillsShopButtonsCoin[i].interactable ? " [buy]" : "") + ", " + shop.ml_SkilsCryPriseText[i].text + " gems"
                     + (shop.ml_skillsShopButtonsCry[i].interactable ? " [buy]" : ""));
         foreach (var shown in new[] { "TutorialHand", "EraHand", "RateMe", "TractorPanel", "PowerUp", "Hren", "HintArrow0", "HintArrow1", "HintArrow2", "HintArrow3" }.Select(Host.Find).Where(g => g != null))
-            sb.AppendLine("shown " + shown.name + " at " + shown.transform.position);
+            sb.AppendLine("shown " + shown.name + " at " + (shown.name == "TutorialHand" ? C_TutorialController.Instance.ml_StepTargets[C_TutorialController.Instance.m_Step].name : shown.transform.position.ToString()));
+        var panel = C_SkillsPanelControl.instance.transform;
+        sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "skills panel at y {0:0.0}:", panel.localPosition.y) + string.Concat(panel.Cast<Transform>()
+            .Where(t => t.gameObject.activeSelf).Select(t => " " + t.name + " " + t.GetComponent<C_SkillButton>().Timer.text)));
         if (gc.m_IPSWhatPlus.text != "")
             sb.AppendLine("float " + gc.m_IPSWhatPlus.text + " at " + gc.m_IPSWhatPlus.transform.position);
         return sb.ToString();

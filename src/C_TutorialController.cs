@@ -1,10 +1,13 @@
 /*
- * The first-game tutorial: the hand points at one target a step, and each f_NextStep moves it to the
- * next one. Past the last step the tutorial is done for good (kept in PlayerPrefs) and the items it
- * held back can be used again.
+ * The first-game tutorial: the hand points at one target a step, and f_NextStep moves it to the
+ * next one once the step is done: its button (or a part of it) was the one pressed, or, for a target
+ * that is no button (the bears), no button was pressed since the play area was touched. Past the
+ * last step the tutorial is done for good (kept in PlayerPrefs) and the items it held back can be
+ * used again.
  */
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public class C_TutorialController : MonoBehaviour
@@ -30,7 +33,7 @@ public class C_TutorialController : MonoBehaviour
 
     public void f_NextStep()
     {
-        if (f_isComplete())
+        if (f_isComplete() || (m_Step >= 0 && !f_IsStepDone(ml_StepTargets[m_Step])))
             return;
         m_Step++;
         if (m_Step >= ml_StepTargets.Count)
@@ -42,6 +45,12 @@ public class C_TutorialController : MonoBehaviour
         }
         m_Hand.transform.position = ml_StepTargets[m_Step].position;
         m_Hand.SetActive(true);
+    }
+
+    bool f_IsStepDone(Transform _target)
+    {
+        GameObject pressed = EventSystem.current.currentSelectedGameObject;
+        return _target.GetComponent<Selectable>() ? pressed && pressed.transform.IsChildOf(_target) : !pressed;
     }
 
     public void f_ActiveInteracibleItems(bool _active)

@@ -1,7 +1,8 @@
 /*
  * Stand-in for UnityEngine.UI and UnityEngine.Events: the UI components the game's scripts use, with
  * events that really fire. A click (Click) on a button or toggle that is not interactable or not
- * active does nothing, as in Unity.
+ * active does nothing, as in Unity. The event system keeps the control last pressed; a press on
+ * the play area clears it.
  */
 using System;
 using System.Collections.Generic;
@@ -23,6 +24,22 @@ namespace UnityEngine.Events
     }
 }
 
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : MonoBehaviour
+    {
+        public static EventSystem current;
+        public GameObject currentSelectedGameObject { get; private set; }
+        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        void OnEnable() => current = this;
+        void Update()
+        {
+            if (Input.GetMouseButtonDown(0))
+                currentSelectedGameObject = null;
+        }
+    }
+}
+
 namespace UnityEngine.UI
 {
     using UnityEngine.Events;
@@ -38,6 +55,7 @@ namespace UnityEngine.UI
         public bool Click()
         {
             if (!interactable || !enabled || !gameObject.activeInHierarchy) return false;
+            EventSystems.EventSystem.current?.SetSelectedGameObject(gameObject);
             OnClick();
             return true;
         }

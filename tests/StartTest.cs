@@ -301,4 +301,99 @@ public class StartTest
         Assert.Contains("can't be clicked", Played("click SkillGem0"));
         Assert.Equal(5, C_ShopControl.insctance.ml_priceSkil[0].m_lvlPUp);
     }
+
+    static string Hand() => C_Start.f_Print().Split('\n').FirstOrDefault(l => l.StartsWith("shown TutorialHand"))?.Trim();
+
+    [Fact]
+    public void TutorialGoesOnOnlyByEachStepsOwnActionAndIsNotShownAfterARestart()
+    {
+        C_Bear bear = C_GameData.Instance.ml_Bear[0];
+        Vector3 home = bear.transform.position;
+        C_Start.f_Command(FormattableString.Invariant($"press {home.x} {home.y}"));
+        C_Start.f_Command("drag 3 3");
+        Assert.Equal(home, bear.transform.position);
+        C_Start.f_Command("release 3 3");
+        foreach (string command in new[] { "click ItemShop", "click Back", "click BearShop", "click Back", "click BearShop" })
+            C_Start.f_Command(command);
+        Assert.Equal("shown TutorialHand at BuyCoin0", Hand());
+        C_Start.f_Command("click BuyCoin0");
+        Assert.Equal("shown TutorialHand at Bears0", Hand());
+        C_Start.f_Command("click Back");
+        C_Start.f_Command("click ItemShop");
+        C_Start.f_Command("click Back");
+        var bears = C_GameData.Instance.ml_Bear;
+        Drag(bears[0], bears[1].transform.position);
+        Assert.Equal("shown TutorialHand at ItemShop", Hand());
+        C_Start.f_Command("click ItemShop");
+        C_GameData.m_BearIdea = 100;
+        C_Start.f_Command("click Back");
+        C_Start.f_Command("click ItemShop");
+        Assert.Equal("shown TutorialHand at SkillCoin0", Hand());
+        Assert.Contains("can't be clicked", Played("click Menu"));
+        C_Start.f_Command("click SkillCoin0");
+        Assert.Null(Hand());
+        Assert.Equal("", Played("click Menu"));
+
+        C_Start.f_Quit();
+        PlayerPrefs.Reload();
+        C_Start.f_Load(Scenes.GameScene);
+        Assert.Null(Hand());
+    }
+
+    [Fact]
+    public void SkillsPanelSlidesAndBoughtSkillsCreateMergeAndSpeedUpIdeas()
+    {
+        foreach (int skill in new[] { 0, 1, 2, 6 })
+        {
+            PlayerPrefs.SetInt("SkillBuy" + skill, 1);
+            PlayerPrefs.SetInt("SkillLvl" + skill, 1);
+        }
+        LoadSaved(0, 0, 0, 0);
+        C_Start.f_Command("click SkillsPanelButton");
+        C_Start.f_Command("click SkillCreate");
+        C_Start.f_Command("click SkillCollide");
+        C_Start.f_Command("wait 1");
+        Assert.Contains("skills panel at y -2.0: SkillCreate 9 SkillIdeaFast X SkillCollide 9 SkillCreateGrade X", C_Start.f_Print());
+        C_Start.f_Command("wait 5");
+        Assert.Equal(new[] { 0, 0, 1, 1 }, Kinds());
+
+        C_Start.f_Command("click SkillCreate");
+        C_Start.f_Command("click SkillCollide");
+        decimal ideas = C_GameData.m_BearIdea;
+        C_Start.f_Command("wait 3");
+        decimal normal = C_GameData.m_BearIdea - ideas;
+        C_Start.f_Command("click SkillIdeaFast");
+        ideas = C_GameData.m_BearIdea;
+        C_Start.f_Command("wait 3");
+        Assert.True(C_GameData.m_BearIdea - ideas > normal * 1.5m);
+        Assert.Equal(new[] { 0, 0, 1, 1 }, Kinds());
+
+        C_Start.f_Command("click SkillsPanelButton");
+        C_Start.f_Command("wait 1");
+        Assert.Contains("skills panel at y -3.0: SkillCreate X", C_Start.f_Print());
+    }
+
+    [Fact]
+    public void PowerUpComesAfterTheDelayOfItsSkillLevelAndDoublesIdeasForItsTime()
+    {
+        foreach (int skill in new[] { 4, 5 })
+        {
+            PlayerPrefs.SetInt("SkillBuy" + skill, 1);
+            PlayerPrefs.SetInt("SkillLvl" + skill, 1);
+        }
+        LoadSaved(0);
+        C_Start.f_Command("wait 29");
+        Assert.DoesNotContain("shown PowerUp", C_Start.f_Print());
+        C_Start.f_Command("wait 1");
+        Assert.Contains("shown PowerUp", C_Start.f_Print());
+
+        C_Start.f_Command("click PowerUp");
+        Assert.DoesNotContain("shown PowerUp", C_Start.f_Print());
+        decimal ideas = C_GameData.m_BearIdea;
+        C_Start.f_Command("wait 8.5");
+        Assert.True(C_GameData.m_BearIdea - ideas >= 27);
+        ideas = C_GameData.m_BearIdea;
+        C_Start.f_Command("wait 3");
+        Assert.True(C_GameData.m_BearIdea - ideas <= 7);
+    }
 }
