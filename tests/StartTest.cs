@@ -57,6 +57,16 @@ public class StartTest
         C_Start.f_Command(FormattableString.Invariant($"release {to.x} {to.y}"));
     }
 
+    /// <summary>Saves the given skills (shop order) as bought at level 1.</summary>
+    static void SaveBoughtSkills(params int[] skills)
+    {
+        foreach (int skill in skills)
+        {
+            PlayerPrefs.SetInt("SkillBuy" + skill, 1);
+            PlayerPrefs.SetInt("SkillLvl" + skill, 1);
+        }
+    }
+
     static int[] Kinds() => C_GameData.Instance.ml_Bear.Select(b => b.m_data.m_BearType).OrderBy(k => k).ToArray();
 
     [Fact]
@@ -147,8 +157,7 @@ public class StartTest
     [Fact]
     public void TractorOffersIdeasMadeWhileAwayUpToItsLevelAndCollectingAddsThem()
     {
-        PlayerPrefs.SetInt("SkillBuy3", 1);
-        PlayerPrefs.SetInt("SkillLvl3", 1);
+        SaveBoughtSkills(3);
         PlayerPrefs.SetString("LastDate", DateTime.UtcNow.AddMinutes(-30).ToBinary().ToString());
         LoadSaved(1);
         Assert.Contains("shown TractorPanel", C_Start.f_Print());
@@ -343,11 +352,7 @@ public class StartTest
     [Fact]
     public void SkillsPanelSlidesAndBoughtSkillsCreateMergeAndSpeedUpIdeas()
     {
-        foreach (int skill in new[] { 0, 1, 2, 6 })
-        {
-            PlayerPrefs.SetInt("SkillBuy" + skill, 1);
-            PlayerPrefs.SetInt("SkillLvl" + skill, 1);
-        }
+        SaveBoughtSkills(0, 1, 2, 6);
         LoadSaved(0, 0, 0, 0);
         C_Start.f_Command("click SkillsPanelButton");
         C_Start.f_Command("click SkillCreate");
@@ -376,11 +381,7 @@ public class StartTest
     [Fact]
     public void PowerUpComesAfterTheDelayOfItsSkillLevelAndDoublesIdeasForItsTime()
     {
-        foreach (int skill in new[] { 4, 5 })
-        {
-            PlayerPrefs.SetInt("SkillBuy" + skill, 1);
-            PlayerPrefs.SetInt("SkillLvl" + skill, 1);
-        }
+        SaveBoughtSkills(4, 5);
         LoadSaved(0);
         C_Start.f_Command("wait 29");
         Assert.DoesNotContain("shown PowerUp", C_Start.f_Print());
