@@ -228,7 +228,7 @@ public class C_EpohaCwitch : MonoBehaviour
     private bool hint_transition;
     /// <summary>
     /// show_smth gates _HintTransition between bear-type groups. ShowHintForPair clears it after
-    /// the last pair of a group.
+    /// the last pair of a group, or _HintTransition when that pair left play.
     /// </summary>
     private bool show_smth;
     private float next_rateMe;
@@ -311,7 +311,8 @@ public class C_EpohaCwitch : MonoBehaviour
     /// Groups the new era's bears by type. Groups of fewer than two are skipped, and odd counts
     /// drop one bear. For example, five bears give count 4 and pairs (0,1) and (2,3), shown after
     /// waits of 1 s and 1.6 s. i only grows for groups of two or more and picks the pair colour.
-    /// Pairs with a pooled bear get no hint.
+    /// Pairs with a pooled bear get no hint; when that is a group's last pair, show_smth is still
+    /// cleared after one real second so later groups get theirs.
     /// </summary>
     IEnumerator _HintTransition(int newScene)
     {
@@ -342,6 +343,11 @@ public class C_EpohaCwitch : MonoBehaviour
                 if (gr.ToList().GetRange(j, 2).All(b => !b.inPool))
                 {
                     ShowHintForPair(gr.ToList().GetRange(j, 2), i, j + 2 >= count);
+                }
+                else if (j + 2 >= count)
+                {
+                    // A last pair that left play clears show_smth as a shown one would.
+                    DOVirtual.DelayedCall(1f, () => { show_smth = false; }, true);
                 }
             }
             i++;

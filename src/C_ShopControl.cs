@@ -447,8 +447,8 @@ public class C_ShopControl : MonoBehaviour {
     }
 
     /// <summary>
-    /// Recomputes one coin price, refreshes the creature buttons, and writes the new label and
-    /// C_Price value. It then pulses the label to 1.3 times its current scale and back to 1, over
+    /// Recomputes one coin price, writes the new label and C_Price value, and refreshes the
+    /// creature buttons. It then pulses the label to 1.3 times its current scale and back to 1, over
     /// 0.2 seconds each.
     /// </summary>
     public void f_SetNewPrice(int count)
@@ -457,12 +457,10 @@ public class C_ShopControl : MonoBehaviour {
         // middle of an old one.
         ml_PriceText[count].transform.DOKill(true);
         var t = C_GameData.Instance.f_CalculatePrice(count);
-        // This runs before the new value is written below, so the enabling pass sees the previous
-        // coin price.
-        f_SetEnabledButtonsInBearShop();
         ml_PriceText[count].text = C_GameController.Instance.f_Format(t, "F0");
         // Relies on the label's parent holding the C_Price of the same coin button.
         ml_PriceText[count].transform.parent.GetComponent<C_Price>()._value = t;
+        f_SetEnabledButtonsInBearShop();
 
         Sequence seq = DOTween.Sequence();
         seq.Insert(0f, ml_PriceText[count].transform.DOScale(ml_PriceText[count].transform.localScale * 1.3f, 0.2f));
@@ -479,10 +477,10 @@ public class C_ShopControl : MonoBehaviour {
     {
         ml_PriceCryText[count].transform.DOKill(true);
         var t = C_GameData.Instance.f_CalculatePriceForCry(count);
-        f_SetEnabledButtonsInBearShop();
         ml_PriceCryText[count]
             .text = t.ToString();
         ml_PriceCryText[count].transform.parent.GetComponent<C_Price>()._value = (decimal)t;
+        f_SetEnabledButtonsInBearShop();
 
         Sequence seq = DOTween.Sequence();
         seq.Insert(0f, ml_PriceCryText[count].transform.DOScale(ml_PriceCryText[count].transform.localScale * 1.3f, 0.2f));
@@ -509,8 +507,8 @@ public class C_ShopControl : MonoBehaviour {
     /// <summary>
     /// Applies a gem-priced skill upgrade chosen by arg: 0 ButtonCreate, 1 ButtomIdeaFast, 2
     /// ButtonCollide, 3 ButtomIdeaTrucktor, 4 ButtonPowerUpTime, 5 ButtonPowerUpTDalay, 6
-    /// ButtonCreateGrade. A case runs only while the gem balance is not negative and the level is
-    /// below m_maxLvl. It raises the level, shows it, marks the skill bought, opens its entry and
+    /// ButtonCreateGrade. A case runs only while the gem balance covers the skill's price and the
+    /// level is below m_maxLvl. It raises the level, shows it, marks the skill bought, opens its entry and
     /// takes the skill's price from m_BearCry. Gem prices are not changed here. Any other arg changes
     /// no skill.
     /// </summary>
@@ -523,7 +521,7 @@ public class C_ShopControl : MonoBehaviour {
         {
             case 0:
 
-                if (C_GameData.m_BearCry >= 0 &&
+                if (C_GameData.m_BearCry >= (int)C_SkillsPanelControl.instance.ButtonCreate.m_data.price &&
                     C_SkillsPanelControl.instance.ButtonCreate.m_data.m_lvlPUp <
                     C_SkillsPanelControl.instance.ButtonCreate.m_data.m_maxLvl)
                 {
@@ -544,7 +542,7 @@ public class C_ShopControl : MonoBehaviour {
 
                 break;
             case 1:
-                if (C_GameData.m_BearCry >= 0 && C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.m_lvlPUp <
+                if (C_GameData.m_BearCry >= (int)C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.price && C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.m_lvlPUp <
                     C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.m_maxLvl)
                 {
                     C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.m_lvlPUp++;
@@ -569,7 +567,7 @@ public class C_ShopControl : MonoBehaviour {
 
             case 2:
 
-                if (C_GameData.m_BearCry >= 0 &&
+                if (C_GameData.m_BearCry >= (int)C_SkillsPanelControl.instance.ButtonCollide.m_data.price &&
                     C_SkillsPanelControl.instance.ButtonCollide.m_data.m_lvlPUp <
                     C_SkillsPanelControl.instance.ButtonCollide.m_data.m_maxLvl)
                 {
@@ -592,7 +590,7 @@ public class C_ShopControl : MonoBehaviour {
 
                 break;
             case 3:
-                if (C_GameData.m_BearCry >= 0 && C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data
+                if (C_GameData.m_BearCry >= (int)C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.price && C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data
                         .m_lvlPUp <
                     C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.m_maxLvl)
                 {
@@ -614,7 +612,7 @@ public class C_ShopControl : MonoBehaviour {
             
             
             case 4:
-                if (C_GameData.m_BearCry >= 0 && C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.m_lvlPUp <
+                if (C_GameData.m_BearCry >= (int)C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.price && C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.m_lvlPUp <
                     C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.m_maxLvl)
                 {
                     C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.m_lvlPUp++;
@@ -638,7 +636,7 @@ public class C_ShopControl : MonoBehaviour {
                 break;
             
             case 5:
-                if (C_GameData.m_BearCry >= 0 && C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.m_lvlPUp <
+                if (C_GameData.m_BearCry >= (int)C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.price && C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.m_lvlPUp <
                     C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.m_maxLvl)
                 {
                     C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.m_lvlPUp++;
@@ -661,7 +659,7 @@ public class C_ShopControl : MonoBehaviour {
             
             
             case 6:
-                if (C_GameData.m_BearCry >= 0f && C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.m_lvlPUp <
+                if (C_GameData.m_BearCry >= (int)C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.price && C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.m_lvlPUp <
                     C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.m_maxLvl)
                 {
                     C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.m_IsActive = true;
@@ -707,7 +705,7 @@ public class C_ShopControl : MonoBehaviour {
         {
             case 0:
 
-                if (C_GameData.m_BearIdea >= 0 &&
+                if (C_GameData.m_BearIdea >= C_SkillsPanelControl.instance.ButtonCreate.m_data.priceIdea &&
                     C_SkillsPanelControl.instance.ButtonCreate.m_data.m_lvlPUp <
                     C_SkillsPanelControl.instance.ButtonCreate.m_data.m_maxLvl)
                 {
@@ -730,7 +728,7 @@ public class C_ShopControl : MonoBehaviour {
 
                 break;
             case 1:
-                if (C_GameData.m_BearIdea >= 0 && C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.m_lvlPUp <
+                if (C_GameData.m_BearIdea >= C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.priceIdea && C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.m_lvlPUp <
                     C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.m_maxLvl)
                 {
                     C_SkillsPanelControl.instance.ButtomIdeaFast.m_data.m_lvlPUp++;
@@ -754,7 +752,7 @@ public class C_ShopControl : MonoBehaviour {
 
             case 2:
 
-                if (C_GameData.m_BearIdea >= 0 &&
+                if (C_GameData.m_BearIdea >= C_SkillsPanelControl.instance.ButtonCollide.m_data.priceIdea &&
                     C_SkillsPanelControl.instance.ButtonCollide.m_data.m_lvlPUp <
                     C_SkillsPanelControl.instance.ButtonCollide.m_data.m_maxLvl)
                 {
@@ -773,7 +771,7 @@ public class C_ShopControl : MonoBehaviour {
 
                 break;
             case 3:
-                if (C_GameData.m_BearIdea >= 0 && C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.m_lvlPUp <
+                if (C_GameData.m_BearIdea >= C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.priceIdea && C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.m_lvlPUp <
                     C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.m_maxLvl)
                 {
                     C_SkillsPanelControl.instance.ButtomIdeaTrucktor.m_data.m_lvlPUp++;
@@ -795,7 +793,7 @@ public class C_ShopControl : MonoBehaviour {
             
             
             case 4:
-                if (C_GameData.m_BearIdea >= 0 && C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.m_lvlPUp <
+                if (C_GameData.m_BearIdea >= C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.priceIdea && C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.m_lvlPUp <
                     C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.m_maxLvl)
                 {
                     C_SkillsPanelControl.instance.ButtonPowerUpTime.m_data.m_lvlPUp++;
@@ -818,7 +816,7 @@ public class C_ShopControl : MonoBehaviour {
                 break;
             
             case 5:
-                if (C_GameData.m_BearIdea >= 0 && C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.m_lvlPUp <
+                if (C_GameData.m_BearIdea >= C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.priceIdea && C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.m_lvlPUp <
                     C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.m_maxLvl)
                 {
                     C_SkillsPanelControl.instance.ButtonPowerUpTDalay.m_data.m_lvlPUp++;
@@ -843,7 +841,7 @@ public class C_ShopControl : MonoBehaviour {
             
             
             case 6:
-                if (C_GameData.m_BearIdea >= 0 && C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.m_lvlPUp <
+                if (C_GameData.m_BearIdea >= C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.priceIdea && C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.m_lvlPUp <
                     C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.m_maxLvl)
                 {
                     C_SkillsPanelControl.instance.ButtonCreateGrade.m_data.m_IsActive = true;

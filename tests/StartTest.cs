@@ -242,7 +242,7 @@ public class StartTest
     [Fact]
     public void SwitchingToAnOpenedEraShowsItsBearsWithPairHintsAndAsksForARatingOnce()
     {
-        LoadSaved(3, 3, 3, 3, 0);
+        LoadSaved(3, 3, 3, 3, 0, 5, 5);
         var bears = C_GameData.Instance.ml_Bear.ToList();
         Drag(bears[0], bears[1].transform.position);
         Drag(bears[2], bears[3].transform.position);
@@ -255,7 +255,8 @@ public class StartTest
         Assert.DoesNotContain("EraHand", C_Start.f_Print());
         Assert.Contains("shown RateMe", C_Start.f_Print());
         C_Start.f_Command("click RateMeClose");
-        C_Start.f_Command("wait 0.7");
+        Drag(bears[5], bears[6].transform.position);
+        C_Start.f_Command("wait 2.5");
         var pair = C_GameData.Instance.ml_Bear.Where(b => b.m_data.m_BearType == 4).ToList();
         Assert.All(pair, b => Assert.True(b.hint.gameObject.activeInHierarchy && b.hint.transform.parent == b.transform));
 
@@ -309,6 +310,12 @@ public class StartTest
         Assert.Contains("skill 0 level 5: 650 ideas, 5 gems\n", C_Start.f_Print().Replace("\r", ""));
         Assert.Contains("can't be clicked", Played("click SkillGem0"));
         Assert.Equal(5, C_ShopControl.insctance.ml_priceSkil[0].m_lvlPUp);
+
+        // The buy handlers themselves refuse a skill that costs more than the balance.
+        (C_GameData.m_BearCry, C_GameData.m_BearIdea) = (3, 100);
+        C_ShopControl.insctance.f_BuyItem(1);
+        C_ShopControl.insctance.f_BuyItemIdea(1);
+        Assert.Equal((3, 100m, 0), (C_GameData.m_BearCry, C_GameData.m_BearIdea, C_ShopControl.insctance.ml_priceSkil[1].m_lvlPUp));
     }
 
     static string Hand() => C_Start.f_Print().Split('\n').FirstOrDefault(l => l.StartsWith("shown TutorialHand"))?.Trim();
