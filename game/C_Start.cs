@@ -116,7 +116,7 @@ public static class C_Start
             sb.AppendLine("bear kind " + bear.m_data.m_BearType + " era " + C_InitGame.Instance.f_GetToEpoha(bear.m_data.m_BearType) + " at " + bear.transform.localPosition);
         string window = C_WindowController.Instance.ml_Windows.FirstOrDefault(g => g.activeSelf)?.name ?? "none";
         sb.AppendLine("window " + window + " | texts " + string.Join(" ", C_Locale.Instance.ml_Texts.Select(t => t.m_Text.text)));
-        var shop = C_ShopControl.insctance;
+        var shop = C_ShopControl.instance;
         foreach (var coin in shop.ml_bearShopButtonsCoin.OrderBy(b => b.transform.parent.GetSiblingIndex()))
         {
             var price = coin.GetComponent<C_Price>();

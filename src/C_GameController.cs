@@ -252,14 +252,14 @@ public class C_GameController : MonoBehaviour
                 // opens.
                 C_InitGame.Instance.f_CloseHren(false);
                 C_WindowController.Instance.f_OpenWindow(WindowType.BearShopWindow);
-                C_ShopControl.insctance.f_SetEnabledButtonsInBearShop();
-                C_ShopControl.insctance.f_checkRewarded();
+                C_ShopControl.instance.f_SetEnabledButtonsInBearShop();
+                C_ShopControl.instance.f_checkRewarded();
                 C_TutorialController.Instance.f_NextStep();
                 break;
 
             case ButtonType.eItemShop:
                 C_WindowController.Instance.f_OpenWindow(WindowType.ItemShopWindow);
-                C_ShopControl.insctance.f_SetEnabledButtonsInSkillsShop();
+                C_ShopControl.instance.f_SetEnabledButtonsInSkillsShop();
                 C_TutorialController.Instance.f_NextStep();
                 break;
 

@@ -33,8 +33,8 @@ public class C_InitGame : MonoBehaviour
             f_InitNewBear(0, f_SetPosBear(), null, false);
         }
 
-        C_ShopControl.insctance.Init();
-        C_ShopControl.insctance.f_Start();
+        C_ShopControl.instance.Init();
+        C_ShopControl.instance.f_Start();
         C_EpohaCwitch.Instance.f_EnableorDisableButtons();
         f_SetLayer();
         C_TractorCollect.instance.f_UseTracktor();
@@ -64,7 +64,7 @@ public class C_InitGame : MonoBehaviour
         if (!C_GameData.Instance.ml_ShopItem[_type].isActive)
         {
             C_GameData.Instance.ml_ShopItem[_type].isActive = true;
-            C_ShopControl.insctance.ml_ShopElement[_type].f_OnEnebled();
+            C_ShopControl.instance.ml_ShopElement[_type].f_OnEnebled();
         }
         if (!_fromSave)
             f_SetLayer();

@@ -31,8 +31,8 @@ public class C_Price : MonoBehaviour
         }
         C_GameData.Instance.ml_ShopItem[bearId].m_CountBuy++;
         C_InitGame.Instance.f_InitNewBear(bearId, C_InitGame.Instance.f_SetPosBear(), null, false);
-        C_ShopControl.insctance.f_SetNewPrice(bearId);
-        C_ShopControl.insctance.f_SetNewCryPrice(bearId);
+        C_ShopControl.instance.f_SetNewPrice(bearId);
+        C_ShopControl.instance.f_SetNewCryPrice(bearId);
         C_EpohaCwitch.Instance.f_EnableorDisableButtons();
         C_TutorialController.Instance.f_NextStep();
     }

@@ -30,7 +30,7 @@ public class C_SaveData : MonoBehaviour
             PlayerPrefs.SetFloat("BearY" + i, bears[i].transform.localPosition.y);
         }
 
-        var skills = C_ShopControl.insctance.ml_priceSkil;
+        var skills = C_ShopControl.instance.ml_priceSkil;
         for (int i = 0; i < skills.Count; i++)
         {
             PlayerPrefs.SetInt("SkillLvl" + i, skills[i].m_lvlPUp);
@@ -65,7 +65,7 @@ public class C_SaveData : MonoBehaviour
             if (PlayerPrefs.GetInt("ShopActive" + i) == 1 && !items[i].isActive)
             {
                 items[i].isActive = true;
-                C_ShopControl.insctance.ml_ShopElement[i].f_OnEnebled();
+                C_ShopControl.instance.ml_ShopElement[i].f_OnEnebled();
             }
         }
 
@@ -76,7 +76,7 @@ public class C_SaveData : MonoBehaviour
             C_InitGame.Instance.f_InitNewBear(PlayerPrefs.GetInt("Bear" + i), pos, null, true);
         }
 
-        var shop = C_ShopControl.insctance;
+        var shop = C_ShopControl.instance;
         var skills = shop.ml_priceSkil;
         // Level labels in the skills shop, in arg order.
         Text[] lvlTexts = { shop.m_BearAutoCreate, shop.m_IdeaFastLvlText, shop.m_BearCollide, shop.m_tractorCollectText,

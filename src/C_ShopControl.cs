@@ -22,7 +22,7 @@ public class C_ShopControl : MonoBehaviour {
     /// Set in Awake; with more than one shop in the scene, the last one to wake is the one other
     /// scripts reach.
     /// </summary>
-    public static C_ShopControl insctance;
+    public static C_ShopControl instance;
     /// <summary>
     /// Coin price labels; index i pairs with ml_bearShopButtonsCoin[i] in f_Start and with the
     /// index passed to C_GameData.f_CalculatePrice.
@@ -84,7 +84,7 @@ public class C_ShopControl : MonoBehaviour {
 
     private void Awake()
     {
-        insctance = this;
+        instance = this;
     }
 
     public void OnEnable()

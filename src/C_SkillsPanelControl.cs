@@ -110,7 +110,7 @@ public class C_SkillsPanelControl : MonoBehaviour
     public void CheckMaxLvlAll()
     {
         C_SkillButton[] all = f_All();
-        C_ShopControl shop = C_ShopControl.insctance;
+        C_ShopControl shop = C_ShopControl.instance;
         for (int i = 0; i < all.Length; i++)
         {
             if (all[i].m_data.m_lvlPUp < all[i].m_data.m_maxLvl)

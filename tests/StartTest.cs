@@ -149,8 +149,8 @@ public class StartTest
         Assert.True(C_GameData.m_BearIdea >= ideas);
         Assert.Equal(7, C_GameData.m_BearCry);
         Assert.Contains("shop kind 0: 12 ideas", C_Start.f_Print());
-        Assert.Equal(2, C_ShopControl.insctance.ml_priceSkil[0].m_lvlPUp);
-        Assert.True(C_ShopControl.insctance.ml_priceSkil[0].m_IsBuy);
+        Assert.Equal(2, C_ShopControl.instance.ml_priceSkil[0].m_lvlPUp);
+        Assert.True(C_ShopControl.instance.ml_priceSkil[0].m_IsBuy);
         Assert.DoesNotContain("TutorialHand", C_Start.f_Print());
     }
 
@@ -309,13 +309,13 @@ public class StartTest
         Assert.Equal(80, C_GameData.m_BearCry);
         Assert.Contains("skill 0 level 5: 650 ideas, 5 gems\n", C_Start.f_Print().Replace("\r", ""));
         Assert.Contains("can't be clicked", Played("click SkillGem0"));
-        Assert.Equal(5, C_ShopControl.insctance.ml_priceSkil[0].m_lvlPUp);
+        Assert.Equal(5, C_ShopControl.instance.ml_priceSkil[0].m_lvlPUp);
 
         // The buy handlers themselves refuse a skill that costs more than the balance.
         (C_GameData.m_BearCry, C_GameData.m_BearIdea) = (3, 100);
-        C_ShopControl.insctance.f_BuyItem(1);
-        C_ShopControl.insctance.f_BuyItemIdea(1);
-        Assert.Equal((3, 100m, 0), (C_GameData.m_BearCry, C_GameData.m_BearIdea, C_ShopControl.insctance.ml_priceSkil[1].m_lvlPUp));
+        C_ShopControl.instance.f_BuyItem(1);
+        C_ShopControl.instance.f_BuyItemIdea(1);
+        Assert.Equal((3, 100m, 0), (C_GameData.m_BearCry, C_GameData.m_BearIdea, C_ShopControl.instance.ml_priceSkil[1].m_lvlPUp));
     }
 
     static string Hand() => C_Start.f_Print().Split('\n').FirstOrDefault(l => l.StartsWith("shown TutorialHand"))?.Trim();
