@@ -206,9 +206,9 @@ public class C_ShopControl : MonoBehaviour {
     {
         
         _scrollContent.value = 1f;
-        var interInterger = ml_bearShopButtonsCoin.Where(i => i.interactable);
-        var nonIntInteger = ml_bearShopButtonsCoin.Where(i => i.interactable == false);
-        var desc_performance = interInterger.OrderByDescending(i => i.gameObject.GetComponent<C_Price>().IPS);
+        var interactableButtons = ml_bearShopButtonsCoin.Where(i => i.interactable);
+        var disabledButtons = ml_bearShopButtonsCoin.Where(i => i.interactable == false);
+        var desc_performance = interactableButtons.OrderByDescending(i => i.gameObject.GetComponent<C_Price>().IPS);
         var firstHighPerfomance = from i in desc_performance where i.gameObject.GetComponent<C_Price>().IPS 
                                                             == desc_performance.First().gameObject.GetComponent<C_Price>().IPS 
                                   select i;
@@ -217,23 +217,23 @@ public class C_ShopControl : MonoBehaviour {
         // OrderByDescending is stable, so A ranks first; the top-IPS group is A and B, and this
         // group is B alone. C falls in neither group, so its parent is never moved and ends up
         // ahead of every moved button.
-        var firstHighPerfomance2 = from i in desc_performance where i.gameObject.GetComponent<C_Price>()._value 
+        var otherPriceButtons = from i in desc_performance where i.gameObject.GetComponent<C_Price>()._value 
                                                                != desc_performance.First().gameObject.GetComponent<C_Price>()._value
                                   select i;
 
         
-        var firstMiddlePerfomance = firstHighPerfomance.OrderByDescending(i => i.gameObject.GetComponent<C_Price>().IPS);
-        var firstHighPerfomance3 = firstHighPerfomance2.OrderByDescending(i => i.gameObject.GetComponent<C_Price>().IPS);
-        List<Button> tempBikes = firstMiddlePerfomance.ToList();
-        tempBikes.AddRange(firstHighPerfomance3);
-        tempBikes.AddRange(nonIntInteger);
+        var firstHighByIPS = firstHighPerfomance.OrderByDescending(i => i.gameObject.GetComponent<C_Price>().IPS);
+        var otherPriceByIPS = otherPriceButtons.OrderByDescending(i => i.gameObject.GetComponent<C_Price>().IPS);
+        List<Button> sortedButtons = firstHighByIPS.ToList();
+        sortedButtons.AddRange(otherPriceByIPS);
+        sortedButtons.AddRange(disabledButtons);
         
-        foreach (var VARIABLE in tempBikes)
+        foreach (var button in sortedButtons)
         {
             // Moving each parent to the end in turn leaves the parents in list order at the tail
             // of their container; a button listed twice, like B above, ends at its second
             // position.
-            VARIABLE.gameObject.transform.parent.SetAsLastSibling();
+            button.gameObject.transform.parent.SetAsLastSibling();
         }
 
     }
@@ -244,36 +244,37 @@ public class C_ShopControl : MonoBehaviour {
     /// </summary>
     public void f_checkRewarded()
     {
-        int temp = 0;
+        int lastActive = 0;
         for (int i = 0; i < ml_ShopElement.Count; i++)
         {
             if (ml_ShopElement[i].panel.activeSelf)
             {
                 // Ends on the highest index whose panel is active, or stays 0 if none is.
-                temp = i;
+                lastActive = i;
             }
         }
 
         int start = 0;
-        if (temp-2<0)
+        if (lastActive-2<0)
         {
             start = 0;
         }
         else
         {
-            start = temp - 2;
+            start = lastActive - 2;
         }
         
         
         
-        // Random.Range with ints excludes the upper bound, so g runs from two below temp up to
-        // temp. Example: temp 4 gives start 2 and g in 2..4; temp 1 gives start 0 and g in 0..1.
-        int g = UnityEngine.Random.Range(start,temp+1);
+        // Random.Range with ints excludes the upper bound, so g runs from two below lastActive up
+        // to lastActive. Example: lastActive 4 gives start 2 and g in 2..4; lastActive 1 gives
+        // start 0 and g in 0..1.
+        int g = UnityEngine.Random.Range(start,lastActive+1);
 
-        foreach (var VARIABLE in ml_bearShopButtonsCoin)
+        foreach (var button in ml_bearShopButtonsCoin)
         {
             // Every rewarded button is hidden first, so at most one shows after this call.
-            VARIABLE.gameObject.GetComponent<C_Price>()._rewardedButton.SetActive(false);
+            button.gameObject.GetComponent<C_Price>()._rewardedButton.SetActive(false);
         }
         
         if (ManagerGoogle.IsRewardedReady())
@@ -296,43 +297,43 @@ public class C_ShopControl : MonoBehaviour {
     {
         
         _scrollContent.value = 1f;
-        var interInterger = ml_bearShopButtonsCoin.Where(i => i.interactable);
-        var nonIntInteger = ml_bearShopButtonsCoin.Where(i => i.interactable == false);
-        var desc_performance = interInterger.OrderByDescending(i => i.gameObject.GetComponent<C_Price>().IPS);
+        var interactableButtons = ml_bearShopButtonsCoin.Where(i => i.interactable);
+        var disabledButtons = ml_bearShopButtonsCoin.Where(i => i.interactable == false);
+        var desc_performance = interactableButtons.OrderByDescending(i => i.gameObject.GetComponent<C_Price>().IPS);
 
 
         var firstHighPerfomance = desc_performance.First();
 
 
-        for (int i = 0; i < interInterger.ToList().Count; i++)
+        for (int i = 0; i < interactableButtons.ToList().Count; i++)
         {
 
             // Reset before adding, so a value from an earlier sort is not carried over.
-            interInterger.ToList()[i].GetComponent<C_Price>()._priceRealwithIPS = 0;
+            interactableButtons.ToList()[i].GetComponent<C_Price>()._priceRealwithIPS = 0;
             // Integer division gives how many of this creature the top one is worth. Example: top
             // IPS 100, this IPS 30 and price 50 give remain 3 and a real price of 150. If this IPS
             // exceeds the top one's, remain is 0 and so is the real price. Every enabled button
             // needs a nonzero IPS.
             int remain = firstHighPerfomance.gameObject.GetComponent<C_Price>().IPS / 
-                         interInterger.ToList()[i].GetComponent<C_Price>().IPS;
-            interInterger.ToList()[i].GetComponent<C_Price>()._priceRealwithIPS += interInterger.ToList()[i].GetComponent<C_Price>()._value *remain;
+                         interactableButtons.ToList()[i].GetComponent<C_Price>().IPS;
+            interactableButtons.ToList()[i].GetComponent<C_Price>()._priceRealwithIPS += interactableButtons.ToList()[i].GetComponent<C_Price>()._value *remain;
             
             
             
         }
 
         // OrderBy is stable, so equal real prices keep their order in the coin list.
-        var InterIntegrerRealPrice = interInterger.OrderBy(i => i.gameObject.GetComponent<C_Price>()._priceRealwithIPS);
+        var byRealPrice = interactableButtons.OrderBy(i => i.gameObject.GetComponent<C_Price>()._priceRealwithIPS);
 
 
         
 
-        List<Button> tempBikes = InterIntegrerRealPrice.ToList();
-        tempBikes.AddRange(nonIntInteger);
+        List<Button> sortedButtons = byRealPrice.ToList();
+        sortedButtons.AddRange(disabledButtons);
         
-        foreach (var VARIABLE in tempBikes)
+        foreach (var button in sortedButtons)
         {
-            VARIABLE.gameObject.transform.parent.SetAsLastSibling();
+            button.gameObject.transform.parent.SetAsLastSibling();
         }
 
     }
@@ -479,7 +480,7 @@ public class C_ShopControl : MonoBehaviour {
         var t = C_GameData.Instance.f_CalculatePriceForCry(count);
         ml_PriceCryText[count]
             .text = t.ToString();
-        ml_PriceCryText[count].transform.parent.GetComponent<C_Price>()._value = (decimal)t;
+        ml_PriceCryText[count].transform.parent.GetComponent<C_Price>()._value = t;
         f_SetEnabledButtonsInBearShop();
 
         Sequence seq = DOTween.Sequence();
