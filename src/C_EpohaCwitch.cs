@@ -227,10 +227,10 @@ public class C_EpohaCwitch : MonoBehaviour
 
     private bool hint_transition;
     /// <summary>
-    /// show_smth gates _HintTransition between bear-type groups. ShowHintForPair clears it after
-    /// the last pair of a group, or _HintTransition when that pair left play.
+    /// showing_hints gates _HintTransition between bear-type groups. ShowHintForPair clears it
+    /// after the last pair of a group, or _HintTransition when that pair left play.
     /// </summary>
-    private bool show_smth;
+    private bool showing_hints;
     private float next_rateMe;
     private const float rate_me_interval = 60f;
 
@@ -295,7 +295,7 @@ public class C_EpohaCwitch : MonoBehaviour
             // before m_CurentSceneCount is overwritten, because the difference uses the old era.
             if (newScene - m_CurentSceneCount == 1)
             {
-                show_smth = false;
+                showing_hints = false;
                 StartCoroutine(_HintTransition(newScene));
             }
         }
@@ -311,8 +311,8 @@ public class C_EpohaCwitch : MonoBehaviour
     /// Groups the new era's bears by type. Groups of fewer than two are skipped, and odd counts
     /// drop one bear. For example, five bears give count 4 and pairs (0,1) and (2,3), shown after
     /// waits of 1 s and 1.6 s. i only grows for groups of two or more and picks the pair colour.
-    /// Pairs with a pooled bear get no hint; when that is a group's last pair, show_smth is still
-    /// cleared after one real second so later groups get theirs.
+    /// Pairs with a pooled bear get no hint; when that is a group's last pair, showing_hints is
+    /// still cleared after one real second so later groups get theirs.
     /// </summary>
     IEnumerator _HintTransition(int newScene)
     {
@@ -323,37 +323,36 @@ public class C_EpohaCwitch : MonoBehaviour
         int i = 0;
         foreach (var group in bear_groups)
         {
-            while (show_smth)
+            while (showing_hints)
             {
                 yield return null;
             }
 
-            var gr = group;
-            if (gr.Count() < 2)
+            if (group.Count() < 2)
             {
                 continue;
             }
 
-            int count = gr.Count() % 2 == 0 ? gr.Count() : gr.Count() - 1;
+            int count = group.Count() % 2 == 0 ? group.Count() : group.Count() - 1;
             for (int j = 0; j < count; j += 2)
             {
-                show_smth = true;
+                showing_hints = true;
 
                 yield return new WaitForSeconds(1f + j * 0.3f);
-                if (gr.ToList().GetRange(j, 2).All(b => !b.inPool))
+                if (group.ToList().GetRange(j, 2).All(b => !b.inPool))
                 {
-                    ShowHintForPair(gr.ToList().GetRange(j, 2), i, j + 2 >= count);
+                    ShowHintForPair(group.ToList().GetRange(j, 2), i, j + 2 >= count);
                 }
                 else if (j + 2 >= count)
                 {
-                    // A last pair that left play clears show_smth as a shown one would.
-                    DOVirtual.DelayedCall(1f, () => { show_smth = false; }, true);
+                    // A last pair that left play clears showing_hints as a shown one would.
+                    DOVirtual.DelayedCall(1f, () => { showing_hints = false; }, true);
                 }
             }
             i++;
         }
     }
-    private void ShowHintForPair(List<C_Bear> bears, int pair_num, bool condition)
+    private void ShowHintForPair(List<C_Bear> bears, int group_num, bool last_pair)
     {
         List<Color> pair_colors = new List<Color>() { Color.yellow, Color.green, Color.blue, Color.red, Color.white };
         
@@ -361,16 +360,16 @@ public class C_EpohaCwitch : MonoBehaviour
         {
             // Each bear takes the first free arrow and is coloured by group index.
             // DOVirtual.DelayedCall with true ignores time scale, so the arrow resets after one
-            // real second. Only the group's last pair clears show_smth, which lets the coroutine
-            // move on to the next group.
+            // real second. Only the group's last pair clears showing_hints, which lets the
+            // coroutine move on to the next group.
             HintArrow hint = _hint_arrows.First(h => !h.isBusy);
             bear.hint = hint;
-            hint.SetColor(pair_colors[pair_num]);
+            hint.SetColor(pair_colors[group_num]);
             hint.SetParent(bear.transform);
             DOVirtual.DelayedCall(1f, () =>
             {
                 hint.ResetSettings();
-                show_smth = !condition;
+                showing_hints = !last_pair;
             }, true);
         }
     }
