@@ -355,8 +355,7 @@ public class C_GameController : MonoBehaviour
     }
     public void f_UpdateCTextCounts()
     {
-        decimal fl = C_GameData.m_BearIdea;
-        m_IdeaCountText.text = f_Format(fl, "F0");
+        m_IdeaCountText.text = f_Format(C_GameData.m_BearIdea, "F0");
 
         m_IdeaCountPsText.text = f_Format(C_GameData.m_BearIdeaPerSecond, "F") + " IPS";
         m_CryCountPsText.text = C_GameData.m_BearCry + "";
@@ -367,9 +366,9 @@ public class C_GameController : MonoBehaviour
     /// ToString. For example, 12345678 gives "123", then "12,3M". 1234567890 gives "1,23Bil", and
     /// 345678901 gives "345M". From 10^15 on, only "∞" is shown.
     /// </summary>
-    public string f_Format(decimal fl, string TypeOfformatF0)
+    public string f_Format(decimal fl, string format)
     {
-        string s = fl.ToString(TypeOfformatF0);
+        string s = fl.ToString(format);
 
         if (fl >= 1000000)
         {
